@@ -1,0 +1,4 @@
+namespace Ixrera {
+    public class SupporterPanel : DGPopup {
+    }
+}
