@@ -63,7 +63,7 @@ public static class Host {
         }
         switch (w[0]) {
             case "wait":
-                return Number(w[1]) < 0 ? "not a number in: wait " + w[1] : null;
+                return null;
             case "drag":
                 Vector2 from = game.ball.transform.position;
                 EventSystem.current.currentInputModule.Drag(game.ball.gameObject, from, from + new Vector2(Number(w[1]), Number(w[2])));

@@ -60,7 +60,7 @@ namespace frame8.ScrollRectItemsAdapter.Util.GridView {
             cells.ForEach(UpdateCellViewsHolder);
         }
 
-        // Scrolls the content so that row itemIndex of cells sits at the top.
+        // Scrolls the content down by itemIndex cell heights.
         public void ScrollTo(int itemIndex, float normalizedOffsetFromViewportStart, float normalizedPositionOfItemPivotToUse) {
             parameters.content.anchoredPosition = new Vector2(0, itemIndex * parameters.cellPrefab.rect.height);
         }
