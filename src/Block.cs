@@ -117,13 +117,15 @@ public class Block : MonoBehaviour {
 			s.Append(img.DOFade(1f, 0.01f));
 			s.Append(img.DOFade(0f, 0.8f));
 			s.AppendInterval(0.3f);
-			// Loops forever; the tween is not killed when the hint is destroyed.
+			// Loops until HideHint kills it through its target, the hint image.
 			s.SetLoops(-1);
+			s.SetTarget(img);
 		}
 	}
 
 	public void HideHint() {
 		if (objHint != null) {
+			objHint.GetComponent<Image>().DOKill();
 			Destroy(objHint);
 		}
 	}

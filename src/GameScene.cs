@@ -43,6 +43,7 @@ public class GameScene : MonoBehaviour
     private bool isClear = false;
     private bool isHintShowing = false;
     private bool isTutorial = false;
+    private bool isPlayClicked = false;
     private GameObject objTutorial;
 
 	void Awake()
@@ -423,7 +424,7 @@ public class GameScene : MonoBehaviour
             }
         }
         
-        DGSingleton<DGAnalytics>.Instance.LogLevel(DGSingleton<GameData>.Instance.currentLevel, true);
+        DGSingleton<DGAnalytics>.Instance.LogLevel(DGSingleton<GameData>.Instance.currentLevel - 1, true);
     }
 
     void LevelFail()
@@ -433,6 +434,10 @@ public class GameScene : MonoBehaviour
         DestroyGame(0.7f);
 
         if (testLevel != null) {
+            // The copy OnBlockHit built when the test level was cleared is not used; it goes too.
+            if (nextLevel != null) {
+                Destroy(nextLevel.gameObject);
+            }
             GameObject objTestLevel = Instantiate(testLevel, levelParent);
             currentLevel = objTestLevel.GetComponent<Level>();
             currentLevel.SetTestLevel();
@@ -478,6 +483,11 @@ public class GameScene : MonoBehaviour
 
     public void OnClickPlay()
     {
+        // The button stays up for 3.5 s; only its first tap starts the level.
+        if (isPlayClicked) {
+            return;
+        }
+        isPlayClicked = true;
         animPlay.Play("BtnPlay");
         
         if(testLevel != null)

@@ -63,13 +63,14 @@ public class JobTests : GameTest {
 
     [Fact]
     public void PlayStartsTheLevelAfterOneAndAHalfSeconds() {
-        Assert.Contains("sound NewBall", Play("click OnClickPlay", "wait 1.4"));
+        Assert.Contains("sound NewBall", Play("click OnClickPlay", "wait 0.25", "click OnClickPlay", "wait 1.1"));
         Assert.Null(game.ball);
         Assert.Contains("Tutorial 1(Clone)", Play("wait 0.1"));
         Assert.Equal(game.currentLevel.ballPivot.localPosition, game.ball.transform.localPosition);
         Assert.True(game.currentLevel.blocks[0].transform.localScale.x < 1f);
         Play("wait 0.7");
         Assert.Equal(1f, game.currentLevel.blocks[0].transform.localScale.x, 3);
+        Assert.Single(game.currentLevel.GetComponentsInChildren<Ball>());
     }
 
     [Fact]
