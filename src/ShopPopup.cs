@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,8 +11,6 @@ public class ShopPopup : DGPopup {
     public Text txtPriceHint20;
     public Text txtPriceHint50;
     public Text txtPriceAdsFree;
-
-    static Action<bool> wk = null;
 
     /// <summary>
     /// Ads-free owners see neither the ads-free offer nor Restore. On Android, Restore is always
