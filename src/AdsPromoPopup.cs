@@ -8,8 +8,7 @@ public class AdsPromoPopup : DGPopup {
     /// A null or empty localized price leaves the prefab's own price text in place.
     /// </summary>
     private void Awake() {
-        string txt = string.Empty;
-        txt = DGSingleton<StoreManager>.Instance.GetLocalizedPrice(Define.IAP_ADS_FREE);
+        string txt = DGSingleton<StoreManager>.Instance.GetLocalizedPrice(Define.IAP_ADS_FREE);
         if (!string.IsNullOrEmpty(txt)) {
             txtPrice.text = txt;
         }

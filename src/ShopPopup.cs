@@ -24,8 +24,7 @@ public class ShopPopup : DGPopup {
             btnRestore.SetActive(false);
         }
         // A null or empty localized price keeps the prefab's price text.
-        string txt = string.Empty;
-        txt = DGSingleton<StoreManager>.Instance.GetLocalizedPrice(Define.IAP_Hint_1);
+        string txt = DGSingleton<StoreManager>.Instance.GetLocalizedPrice(Define.IAP_Hint_1);
         if (!string.IsNullOrEmpty(txt)) {
             txtPriceHint1.text = txt;
         }
