@@ -82,7 +82,7 @@ public class GameScene : MonoBehaviour
         // The ball colour blends from one palette entry to the next across each block of
         // COLOR_PER_LEVEL levels, wrapping around the palette. Example: with COLOR_PER_LEVEL 10
         // and level 23, it is 30% of the way from colour 2 to colour 3.
-        Color ballColor1 = Color.Lerp(
+        Color ballColor = Color.Lerp(
                 DGSingleton<SpritePool>.Instance.ballColors[
                     DGSingleton<GameData>.Instance.currentLevel / DGSingleton<SpritePool>.Instance.COLOR_PER_LEVEL %
                     DGSingleton<SpritePool>.Instance.ballColors.Count],
@@ -92,8 +92,8 @@ public class GameScene : MonoBehaviour
                 (float) (DGSingleton<GameData>.Instance.currentLevel %
                          DGSingleton<SpritePool>.Instance.COLOR_PER_LEVEL) /
                 DGSingleton<SpritePool>.Instance.COLOR_PER_LEVEL);
-        imgPlay.color = ballColor1;
-        imgPlayOutLine.color = ballColor1;
+        imgPlay.color = ballColor;
+        imgPlayOutLine.color = ballColor;
 
         SetBackgroundColor();
 
