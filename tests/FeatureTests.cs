@@ -45,7 +45,7 @@ public class GameTest {
     }
 }
 
-public class JobTests : GameTest {
+public class FeatureTests : GameTest {
     [Fact]
     public void StartShowsTheSavedLevelBehindPlay() {
         Assert.Contains("ad banner", Restart("Level", 4));
